@@ -15,7 +15,7 @@ namespace Common.Business.Components
 
                 string filechkpath = System.Configuration.ConfigurationManager.AppSettings.Get("ExportDirectory");
 
-                string filepath = filechkpath + "\\" + fileName;
+                string filepath = filechkpath + System.IO.Path.DirectorySeparatorChar + fileName;
                 
 				System.IO.StreamWriter sw = new System.IO.StreamWriter(filepath);
 
@@ -111,7 +111,7 @@ namespace Common.Business.Components
 
                 string filechkpath = System.Configuration.ConfigurationManager.AppSettings.Get("ExportDirectory");
 
-                string filepath = filechkpath + "\\" + fileName;
+                string filepath = filechkpath + System.IO.Path.DirectorySeparatorChar + fileName;
 
                 System.IO.StreamWriter sw = new System.IO.StreamWriter(filepath);
 
@@ -205,7 +205,7 @@ namespace Common.Business.Components
 				string Separator = ",";
 				string fileName = rptName + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".csv";
 								
-				string filepath = System.Configuration.ConfigurationManager.AppSettings.Get("ExportDirectory")+"\\"+fileName;
+				string filepath = System.Configuration.ConfigurationManager.AppSettings.Get("ExportDirectory")+System.IO.Path.DirectorySeparatorChar+fileName;
 
 				string filechkpath = System.Configuration.ConfigurationManager.AppSettings.Get("ExportDirectory");
 
@@ -350,7 +350,7 @@ namespace Common.Business.Components
 
 		public string getUrl()
 		{
-			string urlTarget = "<script language=\"javascript\"> window.parent.location.replace(\"http://www.reports-portal.example/report/thumbsms)</script>";
+			string urlTarget = "<script language=\"javascript\"> window.parent.location.replace(\"http://www.reports-portal.example/report/thumbsms\")</script>";
 			return urlTarget;
 		}
 
@@ -460,10 +460,13 @@ namespace Common.Business.Components
 			try
 			{
 				System.IO.StreamReader fileread = System.IO.File.OpenText(filename);			//readfromfile 
+				string line;
 				do
 				{
-					datain = fileread.ReadLine();
-				}while (datain!=null);
+					line = fileread.ReadLine();
+					if (line != null)
+						datain = line;
+				}while (line!=null);
 				fileread.Close();
 			}
 			catch(Exception ex)

@@ -9,7 +9,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.Collections;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO.Compression;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.GZip;
 
 namespace Common.Business.Components
@@ -175,9 +175,9 @@ namespace Common.Business.Components
             try
             {
                 AppSettingsReader settingsReader = new AppSettingsReader(); 
-                string zipFileName = destinationPath + "\\" + FileName.Replace(".txt", ".zip");
+                string zipFileName = destinationPath + Path.DirectorySeparatorChar + FileName.Replace(".txt", ".zip");
 
-                string TextFilePath = sourcePath + "\\" + FileName;
+                string TextFilePath = sourcePath + Path.DirectorySeparatorChar + FileName;
 
                 ZipOutputStream zipOutput = new ZipOutputStream(File.Create(zipFileName));
 
@@ -233,9 +233,9 @@ namespace Common.Business.Components
 
                     if (fileName != String.Empty && theEntry2.Name.IndexOf(".ini")<0)//Not Check for file ini
                     {
-                        string fullPath = directoryName + "\\" + theEntry2.Name;
-                        fullPath = fullPath.Replace("\\ ", "\\");
-                        string basePath = Path.GetFullPath((directoryName + "\\").Replace("\\ ", "\\"));
+                        string fullPath = directoryName + Path.DirectorySeparatorChar + theEntry2.Name;
+                        fullPath = fullPath.Replace(Path.DirectorySeparatorChar + " ", Path.DirectorySeparatorChar.ToString());
+                        string basePath = Path.GetFullPath((directoryName + Path.DirectorySeparatorChar).Replace(Path.DirectorySeparatorChar + " ", Path.DirectorySeparatorChar.ToString()));
                         if (!Path.GetFullPath(fullPath).StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
                             continue;
                         string fullDirPath = Path.GetDirectoryName(fullPath);
