@@ -17,6 +17,7 @@ namespace Common.Business.Components.Tests
 
         public ServerJobTests()
         {
+            Directory.CreateDirectory("work");
             File.Delete(outbox);
             gateway = SmsGateway.Start(18601, "bulkuser", "bulkpass", outbox);
         }
