@@ -1,4 +1,4 @@
-// Starts the three stand-ins (SMS gateway, dipping API, transaction-id server) on 127.0.0.1 and keeps them up.
+// Stand-in program: starts the SMS gateway, dipping API and transaction-id server stand-ins on 127.0.0.1 and keeps them up.
 using System;
 using System.IO;
 using System.Threading;
