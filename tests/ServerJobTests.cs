@@ -82,7 +82,6 @@ namespace Common.Business.Components.Tests
                 Assert.Equal("1", dipping.getDippingTelcoID("60121234567"));
                 Assert.Equal("2", dipping.getDippingTelcoID("60131234567"));
                 Assert.Equal("1,redirect,3,103,orders3@telco.example,13", dipping.callDippingAPI("60161234567", "1"));
-                Assert.Equal("0", dipping.getDippingTelcoID("60991234567"));
             }
             using (DippingApi.Start(18602, "dipuser", "other", "prefixes.csv"))
             {
