@@ -97,7 +97,7 @@ namespace Common.Business.Components
 			catch (System.Exception ex)
 			{
 				CommonLogger.LogToFile("CommantManagementErr.txt",ex );
-				return Convert.ToString(ex);
+				return String.Empty;
 			}
 			
 		}
@@ -193,7 +193,7 @@ namespace Common.Business.Components
             catch (System.Exception ex)
             {
                 CommonLogger.LogToFile("CommantManagementErr.txt", ex);
-                return Convert.ToString(ex);
+                return String.Empty;
             }
 
         }
@@ -301,7 +301,7 @@ namespace Common.Business.Components
 			catch (System.Exception ex)
 			{
 				CommonLogger.LogToFile("CommantManagementErr.txt",ex );
-				return Convert.ToString(ex);
+				return String.Empty;
 			}			
 		}
         public bool IsDate(string strDate, string format)
@@ -312,9 +312,9 @@ namespace Common.Business.Components
                 DateTime dtDate = DateTime.ParseExact(strDate , format, null);
                 isDate = true;
             }
-            catch (Exception stringConvertEx)
+            catch (Exception)
             {
-                throw stringConvertEx;
+                isDate = false;
             }
             return isDate;
         }
@@ -326,9 +326,9 @@ namespace Common.Business.Components
                 DateTime dtDate = DateTime.ParseExact(strDate, "dd-MM-yyyy", null);
                 isDate = true;
             }
-            catch (Exception stringConvertEx)
+            catch (Exception)
             {
-                throw stringConvertEx;
+                isDate = false;
             }
             return isDate;
         }

@@ -172,6 +172,8 @@ namespace Common.Business.Components
 
         public bool ZipFiles(string sourcePath, string destinationPath, string FileName, string password) 
         {
+            ZipOutputStream zipOutput = null;
+            FileStream fileStream = null;
             try
             {
                 AppSettingsReader settingsReader = new AppSettingsReader(); 
@@ -179,7 +181,7 @@ namespace Common.Business.Components
 
                 string TextFilePath = sourcePath + Path.DirectorySeparatorChar + FileName;
 
-                ZipOutputStream zipOutput = new ZipOutputStream(File.Create(zipFileName));
+                zipOutput = new ZipOutputStream(File.Create(zipFileName));
 
                 if (password != null && password != String.Empty)
                     zipOutput.Password = password;
@@ -191,7 +193,7 @@ namespace Common.Business.Components
                 zipOutput.PutNextEntry(zipEntryFile);
 
                 //Add Text File into Zip File
-                FileStream fileStream = File.OpenRead(TextFilePath);
+                fileStream = File.OpenRead(TextFilePath);
                 byte[] buffer = new byte[fileStream.Length];
                 fileStream.Read(buffer, 0, buffer.Length);
 
@@ -208,6 +210,8 @@ namespace Common.Business.Components
             }
             catch (Exception ex) //if any error occur then it will be handle with this)
             {
+                if (fileStream != null) fileStream.Close();
+                if (zipOutput != null) zipOutput.Close();
                 return false;
             }
         }
@@ -215,6 +219,7 @@ namespace Common.Business.Components
         public bool UnZipFiles(string zipPathAndFile, string outputFolder, string password, bool deleteZipFile) 
         {
             ZipInputStream s = null;
+            FileStream streamWriter = null;
             try
             {
                 s = new ZipInputStream(File.OpenRead(zipPathAndFile));
@@ -244,7 +249,7 @@ namespace Common.Business.Components
                         FileInfo fInfo = new FileInfo(zipPathAndFile);
                         int size = (int)fInfo.Length;
 
-                        FileStream streamWriter = File.Create(fullPath);
+                        streamWriter = File.Create(fullPath);
 
                         byte[] data = new byte[size];
                         while (true)
@@ -272,11 +277,10 @@ namespace Common.Business.Components
             }
             catch (Exception ex) //if any error occur then it will be handle with this)
             {
-                if (File.Exists(zipPathAndFile))
-                {
-                    if (s != null) s.Close();
+                if (streamWriter != null) streamWriter.Close();
+                if (s != null) s.Close();
+                if (deleteZipFile && File.Exists(zipPathAndFile))
                     File.Delete(zipPathAndFile);
-                }
 
                 return false;
             }

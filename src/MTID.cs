@@ -28,13 +28,14 @@ namespace Common.Business.Components
 
         public int Generate(string IP, int port)
         {
+            Socket sock = null;
             try
             {
                 IPAddress ipadd = IPAddress.Parse(IP);
                 IPEndPoint ep = new IPEndPoint(ipadd, port);
 
                 byte[] buffer = new byte[4];
-                Socket sock = new Socket(AddressFamily.InterNetwork,
+                sock = new Socket(ipadd.AddressFamily,
                     SocketType.Stream,
                     ProtocolType.Tcp);
 
@@ -43,21 +44,27 @@ namespace Common.Business.Components
                 if (!sock.Connected) // If connection has failed then return -1.
                     return -1;
 
-                sock.Receive(buffer, buffer.Length, SocketFlags.None);
+                int receivedPacket = sock.Receive(buffer, buffer.Length, SocketFlags.None);
 
                 int tid = buffer[0] + buffer[1] * (2 << 7) + buffer[2] * (2 << 15) + buffer[3] * (2 << 23);
                 sock.Shutdown(SocketShutdown.Both);
                 sock.Close();
-                return tid;
+
+                if (receivedPacket == buffer.Length)
+                    return tid;
+                else
+                    return -1;
             }
             catch
             {
+                if (sock != null) sock.Close();
                 return -1;
             }
         }
 
         public int GenerateByServerName(string serverName, int port)
         { 
+            Socket sock = null;
             try
             {
                 IPHostEntry ipHostInfo = Dns.GetHostEntry(serverName);
@@ -68,7 +75,7 @@ namespace Common.Business.Components
 
                 byte[] buffer = new byte[4];
                 int receivedPacket = 0;
-                Socket sock = new Socket(AddressFamily.InterNetwork,
+                sock = new Socket(ipadd.AddressFamily,
                     SocketType.Stream,
                     ProtocolType.Tcp);
 
@@ -83,13 +90,14 @@ namespace Common.Business.Components
                 sock.Shutdown(SocketShutdown.Both);
                 sock.Close();
 
-                if (receivedPacket > 0)
+                if (receivedPacket == buffer.Length)
                     return tid;
                 else
                     return -1;
             }
             catch
             {
+                if (sock != null) sock.Close();
                 return -1;
             }
         }

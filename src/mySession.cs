@@ -26,7 +26,11 @@ namespace Common.Business.Components
             set { HttpContext.Current.Session["WrongAttempt"] = value; }
         }
 
-        public static string LastLoginDate { get; set; }
+        public static string LastLoginDate
+        {
+            get { return Convert.ToString(HttpContext.Current.Session["LastLoginDate"]); }
+            set { HttpContext.Current.Session["LastLoginDate"] = value; }
+        }
 
         public static string GroupID
         {

@@ -46,8 +46,12 @@ namespace Common.Business.Components.Tests
         }
 
         [Fact]
-        public void ExportFileZipsTheTableAsCsvAndRemovesTheCsv()
+        public void ExportFileZipsTheTableAsCsvAndRemovesTheCsvAndGivesNoNameWhenItFails()
         {
+            if (Directory.Exists(ExportDirectory))
+                Directory.Delete(ExportDirectory, true);
+            Assert.Equal("", new CommonBC().ExportFile("daily", Table(), "NULL"));
+
             Directory.CreateDirectory(ExportDirectory);
             string zipName = new CommonBC().ExportFile("daily", Table(), "NULL");
 
@@ -103,6 +107,7 @@ namespace Common.Business.Components.Tests
             Assert.True(handler.ZipFiles(dir, dir, "src.txt", "pw"));
 
             Assert.False(handler.UnZipFiles(Path.Combine(dir, "src.zip"), Path.Combine(dir, "out"), "wrong", false));
+            Assert.True(File.Exists(Path.Combine(dir, "src.zip")));
             Assert.False(handler.ZipFiles(dir, dir, "absent.txt", "pw"));
         }
 

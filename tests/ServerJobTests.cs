@@ -3,6 +3,7 @@ using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Common.Business.Components;
 using Stubs;
 using Xunit;
@@ -90,7 +91,7 @@ namespace Common.Business.Components.Tests
         }
 
         [Fact]
-        public void TransactionIdsComeInOrderFromTheServerAndMinusOneWithoutIt()
+        public void TransactionIdsComeInOrderFromTheServerOverIPv4OrIPv6AndMinusOneWithoutIt()
         {
             MTID mtid = new MTID();
             TcpListener server = TransactionIdServer.Start(18603, 70000);
@@ -106,6 +107,18 @@ namespace Common.Business.Components.Tests
             }
             Assert.Equal(-1, mtid.Generate("127.0.0.1", 18603));
             Assert.Equal(-1, mtid.GenerateByServerName("localhost", 18603));
+
+            TcpListener v6 = new TcpListener(IPAddress.IPv6Loopback, 18604);
+            v6.Start();
+            try
+            {
+                Task.Run(() => { using (Socket client = v6.AcceptSocket()) client.Send(new byte[] { 5, 1, 0, 0 }); });
+                Assert.Equal(261, mtid.Generate("::1", 18604));
+            }
+            finally
+            {
+                v6.Stop();
+            }
         }
     }
 }

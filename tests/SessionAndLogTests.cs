@@ -48,6 +48,7 @@ namespace Common.Business.Components.Tests
                 mySession.LoginName = "Ali";
                 mySession.deptID = "D7";
                 mySession.WrongAttempt = 2;
+                mySession.LastLoginDate = "13-12-2026";
                 mySession.GroupID = "G1";
                 mySession.dtUserGroup = groups;
                 mySession.dtUser = groups;
@@ -56,6 +57,7 @@ namespace Common.Business.Components.Tests
                 Assert.Equal("Ali", mySession.LoginName);
                 Assert.Equal("D7", mySession.deptID);
                 Assert.Equal(2, mySession.WrongAttempt);
+                Assert.Equal("13-12-2026", context.Session["LastLoginDate"]);
                 Assert.Equal("G1", mySession.GroupID);
                 Assert.Same(groups, mySession.dtUserGroup);
                 Assert.Same(groups, context.Session["dtUser"]);

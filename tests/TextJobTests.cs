@@ -69,13 +69,13 @@ namespace Common.Business.Components.Tests
         }
 
         [Fact]
-        public void IsDateAcceptsItsFormatAndThrowsOnABadDate()
+        public void IsDateAcceptsItsFormatAndRefusesABadDate()
         {
             CommonBC bc = new CommonBC();
             Assert.True(bc.IsDate("14-12-2026"));
             Assert.True(bc.IsDate("2026/12/14", "yyyy/MM/dd"));
-            Assert.Throws<FormatException>(() => bc.IsDate("2026-12-14"));
-            Assert.Throws<FormatException>(() => bc.IsDate("31-02-2026", "dd-MM-yyyy"));
+            Assert.False(bc.IsDate("2026-12-14"));
+            Assert.False(bc.IsDate("31-02-2026", "dd-MM-yyyy"));
         }
 
         [Fact]
