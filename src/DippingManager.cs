@@ -29,8 +29,7 @@ namespace Common.Business.Components
                 }
                 else
                 {
-                    String _telcoID = temp[2];
-                    telcoid = _telcoID;
+                    telcoid = temp[2];
                 }
 
                 result = telcoid;
@@ -69,7 +68,7 @@ namespace Common.Business.Components
                 {
                     result = "500";
                     // at this point need to log immediately
-                    CommonLogger.LogException("DippingFail.txt", this.logPath, (Exception)reqProb);
+                    CommonLogger.LogException("DippingFail.txt", this.logPath, reqProb);
                 }
 
                 String[] resultResponse = result.Split(',');

@@ -113,7 +113,6 @@ namespace Common.Business.Components
             {
                 xsSubmit.Serialize(sw, this);
                 sw.Flush();
-                mem = (System.IO.MemoryStream)sw.BaseStream;
                 mem.Seek(0, SeekOrigin.Begin);
 
                 StreamReader sReader = new StreamReader(mem);

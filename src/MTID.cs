@@ -68,8 +68,7 @@ namespace Common.Business.Components
             try
             {
                 IPHostEntry ipHostInfo = Dns.GetHostEntry(serverName);
-                IPAddress ipAddress = ipHostInfo.AddressList[0];
-                IPAddress ipadd = IPAddress.Parse(Convert.ToString(ipAddress));
+                IPAddress ipadd = ipHostInfo.AddressList[0];
 
                 IPEndPoint ep = new IPEndPoint(ipadd, port);
 
