@@ -373,7 +373,6 @@ namespace Common.Business.Components
 			byte[] keyArray;
 			byte[] toEncryptArray = System.Text.Encoding.UTF8.GetBytes(toEncrypt);
 
-			System.Configuration.AppSettingsReader settingsReader = new System.Configuration.AppSettingsReader();
 			string key = "ENCRYPT_KEY_PLACEHOLDER";
 			//If hashing use get hashcode regards to your key
 			if (useHashing)
@@ -417,7 +416,6 @@ namespace Common.Business.Components
 
 			byte[] toEncryptArray = Convert.FromBase64String(cipherString);
 
-			System.Configuration.AppSettingsReader settingsReader = new System.Configuration.AppSettingsReader();
 			string key = "ENCRYPT_KEY_PLACEHOLDER";
 			
 			if (useHashing)
@@ -523,7 +521,6 @@ namespace Common.Business.Components
 					CommonLogger.LogException("UOBMTMYPremiumPushErr.txt", System.Configuration.ConfigurationManager.AppSettings.Get("errLogPath") ,ex);
 				}
 				string date = DateTime.Now.ToString("ddMMyyyy");
-				string month = DateTime.Now.ToString("MMMyyyy");	
 				string logPushFlag = System.Configuration.ConfigurationManager.AppSettings["logPush"];
 				ret = finalret;
 
@@ -600,7 +597,6 @@ namespace Common.Business.Components
                     CommonLogger.LogException("UOBMTSGPremiumPushErr.txt", System.Configuration.ConfigurationManager.AppSettings.Get("errLogPath"), ex);
                 }
                 string date = DateTime.Now.ToString("ddMMyyyy");
-                string month = DateTime.Now.ToString("MMMyyyy");
                 string logPushFlag = System.Configuration.ConfigurationManager.AppSettings["logPush"];
                 ret = finalret;
 
@@ -635,7 +631,6 @@ namespace Common.Business.Components
 
 				if (type == "5")
 				{
-					Converter myconv = new Converter();
 					msg = HexEncode(msg);
 				}
 
@@ -661,7 +656,6 @@ namespace Common.Business.Components
 				}
 
 				string date = DateTime.Now.ToString("ddMMyyyy");
-				string month = DateTime.Now.ToString("MMMyyyy");	
 				ret = finalret;
 				string logPushFlag = System.Configuration.ConfigurationManager.AppSettings["logPush"];
 

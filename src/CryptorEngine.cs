@@ -17,7 +17,6 @@ namespace Common.Business.Components
 		{
 			byte[] keyArray;
 			byte[] toEncryptArray=UTF8Encoding.UTF8.GetBytes(toEncrypt);
-			System.Configuration.AppSettingsReader settingsReader=new AppSettingsReader();
 			string key="CRYPTOR_KEY_PLACEHOLDER";
 			//If hashing use get hashcode regards to your key
 			if(useHashing)
@@ -63,7 +62,6 @@ namespace Common.Business.Components
 
 			byte[] toEncryptArray=Convert.FromBase64String(cipherString);
 
-			System.Configuration.AppSettingsReader settingsReader=new AppSettingsReader();
 			string key="CRYPTOR_KEY_PLACEHOLDER";
 			
 			if(useHashing)

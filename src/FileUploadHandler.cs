@@ -175,7 +175,6 @@ namespace Common.Business.Components
             FileStream fileStream = null;
             try
             {
-                AppSettingsReader settingsReader = new AppSettingsReader(); 
                 string zipFileName = destinationPath + Path.DirectorySeparatorChar + FileName.Replace(".txt", ".zip");
 
                 string TextFilePath = sourcePath + Path.DirectorySeparatorChar + FileName;
@@ -225,19 +224,18 @@ namespace Common.Business.Components
                 if (password != null && password != String.Empty)
                     s.Password = password;
 
-                string theEntry = string.Empty;
-                ZipEntry theEntry2;
-                while ((theEntry2 = s.GetNextEntry()) != null)
+                ZipEntry theEntry;
+                while ((theEntry = s.GetNextEntry()) != null)
                 {
                     string directoryName = outputFolder;
-                    string fileName = Path.GetFileName(theEntry2.Name);
+                    string fileName = Path.GetFileName(theEntry.Name);
 
                     if (directoryName != "")
                         Directory.CreateDirectory(directoryName);
 
-                    if (fileName != String.Empty && theEntry2.Name.IndexOf(".ini")<0)//Not Check for file ini
+                    if (fileName != String.Empty && theEntry.Name.IndexOf(".ini")<0)//Not Check for file ini
                     {
-                        string fullPath = directoryName + Path.DirectorySeparatorChar + theEntry2.Name;
+                        string fullPath = directoryName + Path.DirectorySeparatorChar + theEntry.Name;
                         fullPath = fullPath.Replace(Path.DirectorySeparatorChar + " ", Path.DirectorySeparatorChar.ToString());
                         string basePath = Path.GetFullPath((directoryName + Path.DirectorySeparatorChar).Replace(Path.DirectorySeparatorChar + " ", Path.DirectorySeparatorChar.ToString()));
                         if (!Path.GetFullPath(fullPath).StartsWith(basePath, StringComparison.OrdinalIgnoreCase))

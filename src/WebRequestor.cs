@@ -26,8 +26,6 @@ namespace Common.Business.Components
             TimeSpan t = TimeSpan.FromSeconds(seconds);
             double milliseconds = t.TotalMilliseconds;
 
-            StreamWriter sw = null;
-
             MyWebResponse response = null;
 
             while (numAttempts < this.MaxAttempts)
@@ -54,11 +52,6 @@ namespace Common.Business.Components
                 }
                 finally
                 {
-                    if (sw != null)
-                    {
-                        sw.Close();
-                        sw.Dispose();
-                    }
                     if(response != null)
                         response.Close();
                 }
