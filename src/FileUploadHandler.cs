@@ -206,7 +206,7 @@ namespace Common.Business.Components
                 return true;
 
             }
-            catch (Exception ex) //if any error occur then it will be handle with this)
+            catch (Exception) //if any error occur then it will be handle with this)
             {
                 if (fileStream != null) fileStream.Close();
                 if (zipOutput != null) zipOutput.Close();
@@ -272,7 +272,7 @@ namespace Common.Business.Components
 
                 return true;
             }
-            catch (Exception ex) //if any error occur then it will be handle with this)
+            catch (Exception) //if any error occur then it will be handle with this)
             {
                 if (streamWriter != null) streamWriter.Close();
                 if (s != null) s.Close();
